@@ -98,7 +98,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get; }
-		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy); } }
 
 		// Active objects only; "a/b" is an object b whose parent is a, at any depth.
@@ -244,6 +243,8 @@ namespace UnityEngine
 			doomed.Clear();
 			sceneToLoad = null;
 			Time.timeScale = 1;
+			Time.realtimeSinceStartup = time = 0;
+			Input.down = Input.held = Input.up = false;
 			Handheld.vibrations = 0;
 			AndroidJavaObject.answers.Clear();
 			PlayerPrefs.Use(prefsFile);
