@@ -21,14 +21,10 @@ public class GameCtrlTests
 	[Fact]
 	public void PressDragAndReleaseLaunchesEveryBallAlongTheArrow()
 	{
-		Play.Load("GoldNum=60\nPlayDate=" + System.DateTime.Now);
-		Player.Click(Play.Button("BtB1"));
-		Play.Frames(8);
-		Play.Aim(100);
+		BallCtrl[] balls = Play.AimTwoBalls(100);
 		Transform arrow = Play.Find("objArr").transform;
 		Assert.Equal(30, arrow.eulerAngles.z, 3);
 		Play.Release();
-		BallCtrl[] balls = Play.Balls();
 		Assert.Equal(new[] { 1, 0 }, balls.Select(b => b.state));
 		Assert.Equal(arrow.up.x / arrow.up.y, balls[0].rig.velocity.x / balls[0].rig.velocity.y, 3);
 		Assert.True(balls[0].rig.velocity.y < 0);
@@ -62,12 +58,8 @@ public class GameCtrlTests
 	[Fact]
 	public void WithoutABallThroughGate1TheNextBallFiresAfterAHundredFrames()
 	{
-		Play.Load("GoldNum=60\nPlayDate=" + System.DateTime.Now);
-		Player.Click(Play.Button("BtB1"));
-		Play.Frames(8);
-		Play.Aim(0);
+		BallCtrl waiting = Play.AimTwoBalls(0)[1];
 		Play.Release();
-		BallCtrl waiting = Play.Balls()[1];
 		Play.Frames(95);
 		Assert.Equal(0, waiting.state);
 		Play.Frames(10);
@@ -77,12 +69,8 @@ public class GameCtrlTests
 	[Fact]
 	public void WhenEveryBallIsBackTheGoldAndBestScoreAreSavedAndARowComesIn()
 	{
-		Play.Load("GoldNum=60\nBestScore=0\nPlayDate=" + System.DateTime.Now);
-		Player.Click(Play.Button("BtB1"));
-		Play.Frames(8);
-		Play.Aim(0);
+		BallCtrl[] balls = Play.AimTwoBalls(0);
 		Play.Release();
-		BallCtrl[] balls = Play.Balls();
 		Play.Trigger(balls[1], "gate1");
 		Play.Frames(4);
 		Play.Collide(balls[0], Play.Find("root").transform.GetComponentsInChildren<GeoCtrl>()[0].transform.FindChild("shap").GetComponent<Collider2D>());

@@ -45,6 +45,16 @@ static class Play
 		Player.Frame();
 	}
 
+	// Two balls, the bought one waiting above gate1, and the arrow held after the drag.
+	public static BallCtrl[] AimTwoBalls(float dragX)
+	{
+		Load("GoldNum=60\nBestScore=0\nPlayDate=" + DateTime.Now);
+		Player.Click(Button("BtB1"));
+		Frames(8);
+		Aim(dragX);
+		return Balls();
+	}
+
 	public static void Release()
 	{
 		Player.Mouse(540, 1000, false);
