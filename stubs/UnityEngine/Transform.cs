@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World, Self
+		Self
 	}
 
 	public class Transform : Component
@@ -70,9 +70,10 @@ namespace UnityEngine
 
 		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
 
+		// In the object's own rotation.
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
-			position = position + (relativeTo == Space.Self ? Turn(translation, worldAngle) : translation);
+			position = position + Turn(translation, worldAngle);
 		}
 
 		// Inactive children too; paths like "logo2/title".
