@@ -49,17 +49,9 @@ public class CollectCtrl : MonoBehaviour {
 				GameCtrl.bShowCollect = false;
 				Destroy(gameObject);
 			}
-			else
-			{
-				//记录当前时间
-				PlayerPrefs.SetString("PlayDate", DateTime.Now.ToString());
-			}
 		}
 		else  //第一次进入，赠送100个
 		{
-			// The first visit saves the time at once, so later visits count hours from here.
-			PlayerPrefs.SetString("PlayDate", DateTime.Now.ToString());              //记录当前时间
-
 			nCollectGod = 100;
 			title.text = "登陆奖励";               //第一次获得
 			goldNum.text = nCollectGod.ToString();
@@ -74,6 +66,8 @@ public class CollectCtrl : MonoBehaviour {
 
 		//增加金币
 		GameCtrl.GetGameCtrl().AddCollectGold(nCollectGod);
+		// The time is saved only once the coins are collected, so later visits count hours from here.
+		PlayerPrefs.SetString("PlayDate", DateTime.Now.ToString());              //记录当前时间
 
 		//图片放大还原缩小消失
 		StartCoroutine(AnimClose());

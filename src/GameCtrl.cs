@@ -434,7 +434,7 @@ public class GameCtrl : MonoBehaviour {
 		}
 
         // Presses in the bottom 15.9% of the screen are ignored, so they can't start aiming.
-        if (Input.mousePosition.y < 0.15912208f * Screen.height)
+        if (nState == _State.Ready && Input.mousePosition.y < 0.15912208f * Screen.height)
         {
             return;
         }

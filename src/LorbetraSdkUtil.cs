@@ -72,6 +72,9 @@ public class LorbetraSdkUtil : MonoBehaviour {
             }
         } catch (Exception e) {
             Debug.LogError("Unity-ShowAD:" + e);
+            if (callback != null) {
+                callback(false);
+            }
         }
     }
 

@@ -29,10 +29,13 @@ public class CollectTests
 	[Fact]
 	public void LaterRunsPaySixPlusPurchasesAWholeHourAndCloseUnderAnHour()
 	{
-		Play.Load("BuyFreeCoin=2\nPlayDate=" + DateTime.Now.AddHours(-3.7));
+		string date = DateTime.Now.AddHours(-3.7).ToString();
+		Play.Load("BuyFreeCoin=2\nPlayDate=" + date);
 		Assert.Equal("24", Text("goldNum"));
+		Assert.Equal(date, PlayerPrefs.GetString("PlayDate"));
+		Player.Click(Logo().FindChild("BtCollect").GetComponent<Button>());
 		Assert.True(DateTime.Now - DateTime.Parse(PlayerPrefs.GetString("PlayDate")) < TimeSpan.FromMinutes(1));
-		string date = DateTime.Now.AddMinutes(-50).ToString();
+		date = DateTime.Now.AddMinutes(-50).ToString();
 		Play.Load("BuyFreeCoin=2\nPlayDate=" + date);
 		Assert.Null(GameObject.Find("Collect"));
 		Assert.False(GameCtrl.bShowCollect);

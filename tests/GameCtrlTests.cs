@@ -43,6 +43,7 @@ public class GameCtrlTests
 		Play.Release();
 		foreach (int step in new[] { 20, -20 })
 		{
+			Play.Load();
 			Play.Aim(0);
 			for (int i = 1; i <= 30; i++)
 			{
@@ -50,8 +51,6 @@ public class GameCtrlTests
 				Player.Frame();
 			}
 			Assert.Equal(step > 0 ? 72 : 288, Play.Find("objArr").transform.eulerAngles.z, 2);
-			Player.Mouse(540, 300, false);
-			Player.Frame();
 		}
 	}
 
