@@ -40,7 +40,6 @@ public class GameCtrlTests
 		Player.Mouse(540, 300, true);
 		Player.Frame();
 		Assert.Null(Play.Find("objArr"));
-		Play.Release();
 		foreach (int step in new[] { 20, -20 })
 		{
 			Play.Load();
