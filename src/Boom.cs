@@ -23,7 +23,7 @@ public class Boom : MonoBehaviour {
 
 		for (int i = 0; i < partNumGold; i++)
 		{
-			objPartGold[i] = (GameObject)Instantiate(prefab);
+			objPartGold[i] = Instantiate(prefab);
 			objPartGold[i].transform.SetParent( parTrans);
 
 			// Each particle gets a fixed random direction of length up to 10, reused for every

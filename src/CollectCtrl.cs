@@ -18,7 +18,7 @@ public class CollectCtrl : MonoBehaviour {
 
 		//初始化UI
 		title = transform.FindChild("logo2/title").GetComponent<Text>();
-		image = transform.FindChild("logo2").transform;
+		image = transform.FindChild("logo2");
 		goldNum = transform.FindChild("logo2/goldNum").GetComponent<Text>();
 		BtCollect = transform.FindChild("logo2/BtCollect").GetComponent<Button>();
 		BtCollect.onClick.AddListener(() => {
