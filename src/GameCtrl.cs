@@ -1003,6 +1003,6 @@ public class GameCtrl : MonoBehaviour {
         BtFlash.gameObject.SetActive(false);
         // Runs the rest of the volley at 4x speed. OneBallEnd sets it back to 1 once all balls
         // return.
-        Time.timeScale = 4;
+        Time.timeScale = speedScale;
 	}
 }
