@@ -31,8 +31,8 @@ public class BallCtrl : MonoBehaviour {
 			SoundCtrl.GetSound().PlayHitGeo();
 
 			//碰撞到的几何体对象
-			GeoCtrl chapOne = coll.collider.transform.parent.GetComponent<GeoCtrl>();
-			chapOne.Hit(ballType);
+			GeoCtrl geo = coll.collider.transform.parent.GetComponent<GeoCtrl>();
+			geo.Hit(ballType);
 
 			GameCtrl.GetGameCtrl().AddScore(ballType);
 		}
@@ -82,8 +82,8 @@ public class BallCtrl : MonoBehaviour {
 
 			//去掉碰撞盒
 			coll.collider.enabled = false;
-			ZoomCtrl tmpPack = coll.collider.gameObject.GetComponent<ZoomCtrl>();
-			GameCtrl.GetGameCtrl().DestroyOneZoom(tmpPack);
+			ZoomCtrl zoom = coll.collider.gameObject.GetComponent<ZoomCtrl>();
+			GameCtrl.GetGameCtrl().DestroyOneZoom(zoom);
 			Destroy(coll.collider.gameObject);    //去掉方块对象
 
 			// Runs on this ball's coroutine host; the new ball is created from this ball's
@@ -98,8 +98,8 @@ public class BallCtrl : MonoBehaviour {
 
 			//去掉碰撞盒
 			coll.collider.enabled = false;
-			ZoomCtrl tmpPack = coll.collider.GetComponent<ZoomCtrl>();
-			GameCtrl.GetGameCtrl().DestroyOneZoom(tmpPack);
+			ZoomCtrl zoom = coll.collider.GetComponent<ZoomCtrl>();
+			GameCtrl.GetGameCtrl().DestroyOneZoom(zoom);
 			Destroy(coll.collider.gameObject);    //去掉方块对象
 
 			StartCoroutine(GameCtrl.GetGameCtrl().CreateOneBall(transform.localPosition, coll.collider.transform.position,false));     //一个变速球得到当前球的位置并发射

@@ -10,7 +10,7 @@ public class CollectCtrl : MonoBehaviour {
 	private Button BtCollect;
 	private Transform image;
 
-	private int nCollectGod;
+	private int nCollectGold;
 
 
 	// Use this for initialization
@@ -32,19 +32,19 @@ public class CollectCtrl : MonoBehaviour {
 			DateTime lastTime = DateTime.Parse(lastDate);           //上次游戏时间类型
 			TimeSpan ts = DateTime.Now - lastTime;              //离开游戏时间
 
-			int nHumanBuy = PlayerPrefs.GetInt("BuyFreeCoin");    //手动购买的金币次数
+			int nBuyFreeCoin = PlayerPrefs.GetInt("BuyFreeCoin");    //手动购买的金币次数
 			// Coins per whole hour away, 6 plus one per purchase: 2 purchases and 3.7 hours give
 			// 8*3 = 24. Under one hour gives 0.
-			nCollectGod = (6 + nHumanBuy) * (int)ts.TotalHours;       //每小时领取金币个数
+			nCollectGold = (6 + nBuyFreeCoin) * (int)ts.TotalHours;       //每小时领取金币个数
 
 			// ts.Hours is the hour part only, not TotalHours, so this log can differ from the
 			// value used above.
-			print(nHumanBuy + "X" + ts.Hours);
+			print(nBuyFreeCoin + "X" + ts.Hours);
 
-			goldNum.text = nCollectGod.ToString();
+			goldNum.text = nCollectGold.ToString();
 			// With zero coins the popup closes and the saved time is kept, so partial hours keep
 			// adding up toward the next visit.
-			if (nCollectGod == 0)    //如果小于1不显示
+			if (nCollectGold == 0)    //如果小于1不显示
 			{
 				GameCtrl.bShowCollect = false;
 				Destroy(gameObject);
@@ -52,9 +52,9 @@ public class CollectCtrl : MonoBehaviour {
 		}
 		else  //第一次进入，赠送100个
 		{
-			nCollectGod = 100;
+			nCollectGold = 100;
 			title.text = "登陆奖励";               //第一次获得
-			goldNum.text = nCollectGod.ToString();
+			goldNum.text = nCollectGold.ToString();
 		}
 	}
 
@@ -65,7 +65,7 @@ public class CollectCtrl : MonoBehaviour {
 		SoundCtrl.GetSound().PlayCollect();
 
 		//增加金币
-		GameCtrl.GetGameCtrl().AddCollectGold(nCollectGod);
+		GameCtrl.GetGameCtrl().AddCollectGold(nCollectGold);
 		// The time is saved only once the coins are collected, so later visits count hours from here.
 		PlayerPrefs.SetString("PlayDate", DateTime.Now.ToString());              //记录当前时间
 
@@ -75,7 +75,7 @@ public class CollectCtrl : MonoBehaviour {
 
 	IEnumerator AnimClose()
 	{
-		float[] date = new float[]
+		float[] scales = new float[]
 		{
 			1.01f, 1.04f, 1.08f , 1.13f , 1.2f, 1.059f , 1.03f , 0.97f ,0.93f, 0.86f,
 			0.83f, 0.8f , 0.75f ,0.7f , 0.68f, 0.65f , 0.6f , 0.55f, 0.5f , 0.45f,
@@ -85,7 +85,7 @@ public class CollectCtrl : MonoBehaviour {
 		// One scale value per frame for 30 frames: a small overshoot to 1.2, then shrink to 0.
 		for (int i = 0; i < 30; i++)
 		{
-			image.localScale = new Vector3(date[i], date[i], date[i]);
+			image.localScale = new Vector3(scales[i], scales[i], scales[i]);
 			yield return new WaitForEndOfFrame();
 		}
 

@@ -48,7 +48,7 @@ public class GameCtrl : MonoBehaviour {
     int nScoreLPrev, nBestScore;
 	int nScoreT = 1;
 
-	float time1 = -1;
+	float fireEndTime = -1;
 
     Image[] dot;
 
@@ -62,7 +62,7 @@ public class GameCtrl : MonoBehaviour {
     int[] sub3 = new int[10];
     Button BtFlash;
     int nBuyBall = 0, nBuySize = 0, nBuySuper = 0, nBuyFreeCoin = 0;
-	float yTmp = 0.0475f;
+	float riseStep = 0.0475f;
 
 	public static bool bShowCollect = true;
 	GameObject collect;
@@ -240,23 +240,23 @@ public class GameCtrl : MonoBehaviour {
     IEnumerator CreateLine(bool bSmooth = true)
     {
 
-        int doubleNum = LineNum % 2;
-        int rand0;
+        int oddLine = LineNum % 2;
+        int geoCount;
         int[] randPos;
-        if (doubleNum == 0)
+        if (oddLine == 0)
         {
-            rand0 = UnityEngine.Random.Range(1, 6);
+            geoCount = UnityEngine.Random.Range(1, 6);
             randPos = randArr(6);
         }
         else
         {
-            rand0 = UnityEngine.Random.Range(1, 5);
+            geoCount = UnityEngine.Random.Range(1, 5);
             randPos = randArr(5);
         }
         // Integer division truncates toward zero, so LineNum 0 also gives addNum 0. From there it
         // goes 0,0,1,1,2,2 for rows 1 to 6.
         int addNum = (LineNum - 1) / 2;		//add ++ every 2 lines
-        for (int i = 0; i < rand0; i++)
+        for (int i = 0; i < geoCount; i++)
         {
             GameObject obj = Instantiate(prefabs[UnityEngine.Random.Range(0, prefabs.Length)]);
             obj.SetActive(true);
@@ -269,21 +269,21 @@ public class GameCtrl : MonoBehaviour {
             geo.PosNo = i;
             // Even rows use 6 slots and odd rows use 5 slots shifted half a unit, so the rows
             // interleave. With unit 150, even slot 0 sits at x = -375 and odd slot 0 at x = -300.
-            geo.transform.localPosition = new Vector3((randPos[i] - 2.5f + doubleNum * 0.5f) * unit, lineY[0], 0);
+            geo.transform.localPosition = new Vector3((randPos[i] - 2.5f + oddLine * 0.5f) * unit, lineY[0], 0);
             if (i < 10)
             {
 				// Range(int, int) excludes its max. For addNum 2 this gives 10..29. Non-positive
 				// draws become 1 or 2, so a block always starts with at least 1.
-				int ran = UnityEngine.Random.Range(- 10 + 10 * addNum, 10 + 10 * addNum);
-				if (ran <= 0) {
-					ran = UnityEngine.Random.Range (1, 3);
+				int num = UnityEngine.Random.Range(- 10 + 10 * addNum, 10 + 10 * addNum);
+				if (num <= 0) {
+					num = UnityEngine.Random.Range (1, 3);
 				}
-                geo.SetNum(ran);
+                geo.SetNum(num);
             }
             else
             {
-				int ran = UnityEngine.Random.Range(- 10 + 5 * LineNum, 10 + 5 * LineNum);
-                geo.SetNum(ran);
+				int num = UnityEngine.Random.Range(- 10 + 5 * LineNum, 10 + 5 * LineNum);
+                geo.SetNum(num);
             }
         }
 
@@ -298,9 +298,9 @@ public class GameCtrl : MonoBehaviour {
                 obj.transform.localScale = Vector3.one;
                 obj.name = "zoom1";
 
-                // rand0 is at most 5 on even rows and 4 on odd rows, so randPos[rand0] is always a
-                // slot no block in this row took.
-                obj.transform.localPosition = new Vector3((randPos[rand0] - 2.5f + doubleNum * 0.5f) * unit, lineY[0], 0);
+                // geoCount is at most 5 on even rows and 4 on odd rows, so randPos[geoCount] is
+                // always a slot no block in this row took.
+                obj.transform.localPosition = new Vector3((randPos[geoCount] - 2.5f + oddLine * 0.5f) * unit, lineY[0], 0);
                 ZoomCtrl zoom = obj.AddComponent<ZoomCtrl>();
                 zoom.LineNo = LineNum;
                 zoomList.Add(zoom);
@@ -313,7 +313,7 @@ public class GameCtrl : MonoBehaviour {
                 obj.transform.localScale = Vector3.one;
                 obj.name = "zoom2";
 
-                obj.transform.localPosition = new Vector3((randPos[rand0] - 2.5f + doubleNum * 0.5f) * unit, lineY[0], 0);
+                obj.transform.localPosition = new Vector3((randPos[geoCount] - 2.5f + oddLine * 0.5f) * unit, lineY[0], 0);
                 ZoomCtrl zoom = obj.AddComponent<ZoomCtrl>();
                 zoom.LineNo = LineNum;
                 zoomList.Add(zoom);
@@ -325,11 +325,11 @@ public class GameCtrl : MonoBehaviour {
 		for(int j=0;j< smoothCount; j++){
 			for (int i = 0; i < geolist.Count; i++)
 			{
-				geolist[i].transform.Translate(0, unit*yTmp, 0, Space.Self);
+				geolist[i].transform.Translate(0, unit*riseStep, 0, Space.Self);
 			}
 			for (int i = 0; i < zoomList.Count; i++)
 			{
-				zoomList[i].transform.Translate(0, unit*yTmp, 0, Space.Self);
+				zoomList[i].transform.Translate(0, unit*riseStep, 0, Space.Self);
 			}
 			if (bSmooth){
 				yield return new WaitForEndOfFrame();
@@ -369,7 +369,7 @@ public class GameCtrl : MonoBehaviour {
             }
             if (bShake)
             {
-                SoundCtrl.GetSound().PlaySake();
+                SoundCtrl.GetSound().PlayShake();
             }
             if (bGameOver)
             {
@@ -417,12 +417,12 @@ public class GameCtrl : MonoBehaviour {
 		{
 			// realtimeSinceStartup ignores Time.timeScale, so the speed-up button shows 6 real
 			// seconds after the last shot, whatever the current speed.
-			if (time1 != -1)
+			if (fireEndTime != -1)
 			{
-				if (Time.realtimeSinceStartup - time1 >= GameCtrl.timeDelay)
+				if (Time.realtimeSinceStartup - fireEndTime >= GameCtrl.timeDelay)
 				{
                     BtFlash.gameObject.SetActive(true);
-					time1 = -1;
+					fireEndTime = -1;
 				}
 			}
 		}
@@ -449,18 +449,18 @@ public class GameCtrl : MonoBehaviour {
         }
         if (Input.GetMouseButton(0) && nState == _State.Rotate)
         {
-            float detaX = Input.mousePosition.x - oldX;
+            float deltaX = Input.mousePosition.x - oldX;
             // The arrow only turns while its angle stays outside 80..280 degrees, which keeps it
             // within 80 degrees of straight up. The test uses 0.5 times the drag while the turn
             // uses 0.3. oldX moves only when a turn is applied.
-            if (trsArr.eulerAngles.z + detaX * 0.5f > 280 || trsArr.eulerAngles.z + detaX * 0.5f < 80)
+            if (trsArr.eulerAngles.z + deltaX * 0.5f > 280 || trsArr.eulerAngles.z + deltaX * 0.5f < 80)
             {
-                trsArr.Rotate(0, 0, detaX * 0.3f);
+                trsArr.Rotate(0, 0, deltaX * 0.3f);
                 oldX = Input.mousePosition.x;
             }
             // The dot scale is 1 when aiming straight up and shrinks toward 0.5 as up.x nears ±1.
-            var deta = Mathf.Cos(trsArr.up.x * Mathf.PI * 0.5f) * 0.5f + 0.5f;
-            trsDot.localScale = new Vector3(deta, deta, deta);
+            var dotScale = Mathf.Cos(trsArr.up.x * Mathf.PI * 0.5f) * 0.5f + 0.5f;
+            trsDot.localScale = new Vector3(dotScale, dotScale, dotScale);
         }
         
         if (Input.GetMouseButtonUp(0) && nState == _State.Rotate)
@@ -643,7 +643,7 @@ public class GameCtrl : MonoBehaviour {
 		nState = _State.FireEnd;
 		gate0.SetActive(true);
 		// Starts the timer that Update uses to offer the speed-up button.
-		time1 = Time.realtimeSinceStartup;
+		fireEndTime = Time.realtimeSinceStartup;
     }
 
     #endregion
@@ -665,7 +665,7 @@ public class GameCtrl : MonoBehaviour {
             {
                 Time.timeScale = 1;
                 BtFlash.gameObject.SetActive(false);
-				time1 = -1;
+				fireEndTime = -1;
                 for (int i = 0; i < ball.Count; i++)
                 {
                     ball[i].gameObject.layer = 10;
@@ -747,10 +747,10 @@ public class GameCtrl : MonoBehaviour {
         curScore.text = "0";
         // The score counts up over 50 frames. The final line writes the exact value because the
         // float steps are truncated.
-        float deta = (float)nScoreR / 50;
+        float step = (float)nScoreR / 50;
         for (int i = 1; i < 51; i++)
         {
-            curScore.text = "" + (int)(deta * i);
+            curScore.text = "" + (int)(step * i);
             yield return new WaitForEndOfFrame();
         }
         curScore.text = "" + nScoreR;

@@ -61,14 +61,14 @@ public class LorbetraSdkUtil : MonoBehaviour {
     /// 广告创建
     /// </summary>
     /// <param name="callback">cb   true请求广告成功   false请求广告失败</param>
-    public void CreateAd(string adPostionName, Action<bool> callback = null) {
+    public void CreateAd(string adPositionName, Action<bool> callback = null) {
         try {           
             // The callback is stored before the Java call, so it is ready if the reply comes back
             // quickly.
-            callbackMap[adPostionName] = callback;
+            callbackMap[adPositionName] = callback;
             using (var unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                 var activityObject = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
-                activityObject.Call("unityShowAd", adPostionName, CALLBACK_OBJ, "OnAdCallback");  //调用sdk展示广告接口
+                activityObject.Call("unityShowAd", adPositionName, CALLBACK_OBJ, "OnAdCallback");  //调用sdk展示广告接口
             }
         } catch (Exception e) {
             Debug.LogError("Unity-ShowAD:" + e);
@@ -82,13 +82,13 @@ public class LorbetraSdkUtil : MonoBehaviour {
     /// <summary>
     /// 是否启用广告 true请求广告成功，false广告未启用
     /// </summary>
-    public bool IsEnabledAd(string adPostionName) {
+    public bool IsEnabledAd(string adPositionName) {
         bool result = false;
         // Off Android, or on any Java error, this returns false.
         try {
              using (var unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                 var activityObject = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
-                result = activityObject.Call<bool>("unityIsEnabledAd", adPostionName);
+                result = activityObject.Call<bool>("unityIsEnabledAd", adPositionName);
             }            
         } catch (Exception e) {
             Debug.LogError("Unity-IsEnabledAd:" + e);

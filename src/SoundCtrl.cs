@@ -3,7 +3,7 @@ using UnityEngine;
 public class SoundCtrl : MonoBehaviour {
 	public AudioClip[] clips;
 	AudioSource[] sounds;
-	AudioSource tmpAudio;
+	AudioSource scoreAddAudio;
 	public static SoundCtrl soundCtrl = null; 
 	public static SoundCtrl GetSound(){
 		return soundCtrl;
@@ -76,12 +76,12 @@ public class SoundCtrl : MonoBehaviour {
 	/// </summary>
 	public void PlayScoreAdd(){
 		// The source is kept so that StopPlayScoreAdd can cut this looping sound short.
-		tmpAudio = GetAudio ();
-		tmpAudio.PlayOneShot (clips[8]);
+		scoreAddAudio = GetAudio ();
+		scoreAddAudio.PlayOneShot (clips[8]);
 	}
 
 
-	public void PlaySake(){
+	public void PlayShake(){
 		GetAudio ().PlayOneShot (clips[9]);
 	}
 
@@ -91,8 +91,8 @@ public class SoundCtrl : MonoBehaviour {
 	}
 
 	public void StopPlayScoreAdd(){
-		if (tmpAudio.isPlaying) {
-			tmpAudio.Stop ();
+		if (scoreAddAudio.isPlaying) {
+			scoreAddAudio.Stop ();
 		}
 	}
 }
