@@ -11,8 +11,7 @@ public class ZoomCtrl : MonoBehaviour {
 	}
 
 	IEnumerator ZoomLoop(){
-		// j only decreases, so the loop runs on without ending.
-		for (int j = 0; j < 10000; j--) {
+		while (true) {
 			for (int i = 0; i < 5; i++) {
 				// The scale goes from 0.8 up to 0.95 and back in 0.05 s steps. Each cycle takes
 				// about 0.8 s including the pause.
