@@ -73,8 +73,8 @@ public class GameCtrl : MonoBehaviour {
 	}
 
     void Start () {
-        // Only the first instance becomes the static reference. After a scene reload, a stale
-        // reference stays unless it is cleared elsewhere.
+        // Only the first instance becomes the static reference. After a scene reload the old one
+        // is destroyed and compares equal to null, so the new one takes its place.
         if (gameCtrl == null)
         {
 			gameCtrl = this;
